@@ -3,7 +3,6 @@ using System;
 using FarseerGames.FarseerXNAPhysics.Dynamics;
 
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using GFramework = Microsoft.Xna.Framework;

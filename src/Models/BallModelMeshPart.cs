@@ -61,7 +61,7 @@ namespace Nuclex.Balance.Models {
       // point, its current Z position (distance to center) and the height it should
       // be at. 
 
-      short[,] ballHullVertices = new short[Default.BallRings, Default.BallSegments];
+      short[,] ballHullVertices = new short[Balance.Default.BallRings, Balance.Default.BallSegments];
 
       // The ball's north pole vertex is always the same in the ball
       short northPoleVertex = this.addVertex(
@@ -72,23 +72,23 @@ namespace Nuclex.Balance.Models {
 
       // Create multiple rings between the north and south pole of the ball. Each ring
       // holds vertices at equal distances around the ball's center.
-      for(int ring = 0; ring < Default.BallRings; ++ring) {
+      for(int ring = 0; ring < Balance.Default.BallRings; ++ring) {
 
         // Scale ring from -1 at the south pole planet to +1 at the north pole
-        float y = ((float)(ring + 1) / (Default.BallRings + 1)) * 2.0f - 1.0f;
+        float y = ((float)(ring + 1) / (Balance.Default.BallRings + 1)) * 2.0f - 1.0f;
 
         // Uses Phytagoras: remaining length = base length^2 + height^2
         // Remaining length (coordinates on ring's plane)
         float newRadius = (float)Math.Sqrt(1.0f - y * y);
         // Y is negated below, so ring 0 lies nearest the north pole, which is what the top cap
         // loop expects.
-        for(int index = 0; index < Default.BallSegments; ++index) {
+        for(int index = 0; index < Balance.Default.BallSegments; ++index) {
           // Coordinates, x and z remain unscaled. Cosin creates vectors along X,
           // sine along Y and subsequently we also build the Z coordinates from sine
           // Translation is assured by the prior scaling of the Y coordinate
 
           float circleAngle = (
-            ((float)index / (float)Default.BallSegments) * MathHelper.TwoPi
+            ((float)index / (float)Balance.Default.BallSegments) * MathHelper.TwoPi
           );
 
           // Create the normalized vertex coordinates along the ring
@@ -122,18 +122,18 @@ namespace Nuclex.Balance.Models {
       );
 
       // Create the top
-      for(int i = 0; i < Default.BallSegments; ++i) {
+      for(int i = 0; i < Balance.Default.BallSegments; ++i) {
         // The last segment wraps to segment 0 to close each ring; no seam vertex is duplicated.
-        int nextI = (i == Default.BallSegments - 1) ? 0 : i + 1;
+        int nextI = (i == Balance.Default.BallSegments - 1) ? 0 : i + 1;
         short thisVertex = ballHullVertices[0, i];
         short nextVertex = ballHullVertices[0, nextI];
         this.addTriangle(northPoleVertex, nextVertex, thisVertex);
       }
 
       // Stops one ring early because each band joins ring j to ring j+1.
-      for(int j = 0; j < Default.BallRings - 1; ++j) {
-        for(int i = 0; i < Default.BallSegments; ++i) {
-          int nextI = (i == Default.BallSegments - 1) ? 0 : i + 1;
+      for(int j = 0; j < Balance.Default.BallRings - 1; ++j) {
+        for(int i = 0; i < Balance.Default.BallSegments; ++i) {
+          int nextI = (i == Balance.Default.BallSegments - 1) ? 0 : i + 1;
           // Cross points in ballHullVertices[j,i] ballHullVertices[j,nextI]
           //                    ballHullVertices[j+1,i] ballHullVertices[j+1,nextI]
           short thisTopVertex = ballHullVertices[j, i];
@@ -145,10 +145,10 @@ namespace Nuclex.Balance.Models {
       }
 
       // Create the bottom
-      for(int i = 0; i < Default.BallSegments; ++i) {
-        int nextI = (i == Default.BallSegments - 1) ? 0 : i + 1;
-        short thisVertex = ballHullVertices[Default.BallRings - 1, i];
-        short nextVertex = ballHullVertices[Default.BallRings - 1, nextI];
+      for(int i = 0; i < Balance.Default.BallSegments; ++i) {
+        int nextI = (i == Balance.Default.BallSegments - 1) ? 0 : i + 1;
+        short thisVertex = ballHullVertices[Balance.Default.BallRings - 1, i];
+        short nextVertex = ballHullVertices[Balance.Default.BallRings - 1, nextI];
         this.addTriangle(thisVertex, nextVertex, southPoleVertex);
       }
     }

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 using Nuclex.Balance.Effects;
 using Nuclex.Balance.Models;
-using Nuclex.Balance.Textures;
 using Nuclex.Balance.Utility;
 
 namespace Nuclex.Balance.Scene {
@@ -27,6 +26,11 @@ namespace Nuclex.Balance.Scene {
         SceneGraph.PrepareEffect(this.ballModel.Meshes[0].MeshParts[0].Effect);
         this.ballModel.Draw();
       }
+    }
+
+    /// <summary>Occluder that casts shadows from this scene node</summary>
+    public override IOccluder Occluder {
+      get { return this; }
     }
 
     /// <summary>Creates all device dependent resources for the scene node</summary>

@@ -67,9 +67,9 @@ namespace Nuclex.Balance.Scene {
         // Create a box that is just big enough to comprehensively enclose the
         // game playing field and add a border around it
         Vector3 boxDimensions = new Vector3(
-          converter.WorldDimensions.X + Default.BoxThickness * 4.0f,
+          converter.WorldDimensions.X + Balance.Default.BoxThickness * 4.0f,
           this.boxHeight,
-          converter.WorldDimensions.Y + Default.BoxThickness * 4.0f
+          converter.WorldDimensions.Y + Balance.Default.BoxThickness * 4.0f
         );
         {
 

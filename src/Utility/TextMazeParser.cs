@@ -62,7 +62,7 @@ namespace Nuclex.Balance.Utility {
       }
 
       string assignedValue = line.Substring(assignmentOffset + 1).Trim();
-      if(assignedField.Length == 0) {
+      if(assignedValue.Length == 0) {
         throw new WrongFileFormatException("Expected a value to the right of '='");
       }
 
@@ -290,8 +290,8 @@ namespace Nuclex.Balance.Utility {
     /// <param name="row">Row in which the corner tile is located</param>
     /// <param name="column">Column in which the corner tile is located</param>
     private static void constructCornerWallTile(Maze maze, int row, int column) {
-      // A post becomes a Corner when at least one horizontal or vertical neighbor is a Wall;
-      // otherwise it is stored as Wall. Neighbors are always wall segments or the border, never
+      // A post becomes a Wall when at least one horizontal or vertical neighbor is a Wall;
+      // otherwise it is stored as Floor. Neighbors are always wall segments or the border, never
       // other posts, because posts are two apart.
       bool isCorner = false;
 
@@ -306,7 +306,7 @@ namespace Nuclex.Balance.Utility {
         isCorner = true;
       }
 
-      maze[column, row] = isCorner ? TileType.Corner : TileType.Wall;
+      maze[column, row] = isCorner ? TileType.Wall : TileType.Floor;
     }
 
   }
