@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 
 using Nuclex.Balance.Gameplay;
 using Nuclex.Balance.Gui;
 using Nuclex.Balance.States;
+using Nuclex.Balance.Utility;
 
 using Xunit;
 
@@ -25,7 +27,13 @@ namespace Nuclex.Balance.Tests {
       Cursor.Position = new System.Drawing.Point(0, 0);
       this.Game = new BalanceGame();
       this.Game.Tick();
+      this.Gameplay.GameConditionChanged += delegate(object sender, GameConditionChangedEventArgs e) {
+        this.Condition = e.NewCondition;
+      };
     }
+
+    /// <summary>Condition the gameplay last switched into</summary>
+    public GameCondition Condition;
 
     /// <summary>The game being driven</summary>
     public readonly BalanceGame Game;
@@ -53,6 +61,14 @@ namespace Nuclex.Balance.Tests {
     /// <summary>Runs a number of game steps of 1/60 s each</summary>
     public void Tick(int count) {
       for(int index = 0; index < count; ++index) {
+        this.Game.Tick();
+      }
+    }
+
+    /// <summary>Runs steps until a condition holds; fails after the given number of steps</summary>
+    public void TickUntil(Func<bool> condition, int steps) {
+      for(int step = 0; !condition(); ++step) {
+        Assert.True(step < steps, "The game did not get there in time");
         this.Game.Tick();
       }
     }
@@ -92,6 +108,23 @@ namespace Nuclex.Balance.Tests {
     /// <summary>Holds a key down or releases it</summary>
     public void Hold(Keys key, bool down) {
       raise(down ? "OnKeyDown" : "OnKeyUp", new KeyEventArgs(key));
+    }
+
+    /// <summary>Starts a level the way the selector and the challenge do</summary>
+    /// <param name="level">Text of the level file</param>
+    /// <returns>The state playing the level, after its countdown</returns>
+    public PlayLevelGameState Play(string level) {
+      PlayLevelGameState play = new PlayLevelGameState(
+        TextMazeParser.Parse(new StringReader(level)), new MainMenuGameState()
+      );
+      Service<IGameStateManagerService>().CurrentState = play;
+      Tick(241);
+      return play;
+    }
+
+    /// <summary>Reads a private field the game keeps no accessor for</summary>
+    public static object Field(object owner, string name) {
+      return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
     }
 
     /// <summary>Shuts the game down</summary>
