@@ -157,8 +157,6 @@ namespace Microsoft.Xna.Framework {
       this.started = true;
 
       this.window.Show();
-      this.deviceManager.DeviceResetting += this.deviceResetting;
-      this.deviceManager.DeviceReset += this.deviceReset;
       this.deviceManager.CreateDevice();
 
       Initialize();
@@ -173,22 +171,10 @@ namespace Microsoft.Xna.Framework {
 
       UnloadGraphicsContent(true);
       this.deviceManager.DestroyDevice();
-      this.deviceManager.DeviceResetting -= this.deviceResetting;
-      this.deviceManager.DeviceReset -= this.deviceReset;
 
       if(!this.window.IsDisposed) {
         this.window.Close();
       }
-    }
-
-    /// <summary>Unloads the content that a device reset loses</summary>
-    private void deviceResetting(object sender, EventArgs e) {
-      UnloadGraphicsContent(false);
-    }
-
-    /// <summary>Loads the content that a device reset lost</summary>
-    private void deviceReset(object sender, EventArgs e) {
-      LoadGraphicsContent(false);
     }
 
     /// <summary>Length of one game step (1/60 s) in ticks</summary>

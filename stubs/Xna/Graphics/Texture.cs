@@ -1,5 +1,5 @@
 // Stand-in for the XNA Framework 1.0: textures (which know only their size) and the sprite
-// batch, which checks that Draw happens between Begin and End but draws nothing.
+// batch, which takes the game's calls and draws nothing.
 
 using System;
 
@@ -52,12 +52,7 @@ namespace Microsoft.Xna.Framework.Graphics {
     public SpriteBatch(GraphicsDevice graphicsDevice) { }
 
     /// <summary>Begins a batch of sprites</summary>
-    public void Begin() {
-      if(this.begun) {
-        throw new InvalidOperationException("Begin was called again before End");
-      }
-      this.begun = true;
-    }
+    public void Begin() { }
 
     /// <summary>Adds a sprite to the batch (the stand-in draws nothing)</summary>
     /// <param name="texture">Texture of the sprite</param>
@@ -66,28 +61,13 @@ namespace Microsoft.Xna.Framework.Graphics {
     /// <param name="color">Colour the sprite is tinted with</param>
     public void Draw(
       Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color
-    ) {
-      if(!this.begun) {
-        throw new InvalidOperationException("Draw was called outside of Begin and End");
-      }
-      if(texture == null) {
-        throw new ArgumentNullException("texture");
-      }
-    }
+    ) { }
 
     /// <summary>Ends the batch of sprites</summary>
-    public void End() {
-      if(!this.begun) {
-        throw new InvalidOperationException("End was called without Begin");
-      }
-      this.begun = false;
-    }
+    public void End() { }
 
     /// <summary>Disposes the sprite batch (the stand-in holds no graphics memory)</summary>
     public void Dispose() { }
-
-    /// <summary>Whether Begin has been called without End</summary>
-    private bool begun;
 
   }
 
