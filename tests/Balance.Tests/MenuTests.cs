@@ -34,6 +34,11 @@ namespace Nuclex.Balance.Tests {
         Matrix view = sceneGraph.View;
         driver.Tick(30);
         Assert.NotEqual(view, sceneGraph.View);
+
+        // Resizing the window resets the device, and the game draws on.
+        driver.Game.Window.ClientSize = new System.Drawing.Size(640, 480);
+        driver.Tick(2);
+        Assert.Equal(640, driver.Game.Window.ClientBounds.Width);
       }
     }
 
