@@ -56,8 +56,9 @@ namespace Nuclex.Balance.Effects {
       Microsoft.Xna.Framework.Graphics.Effect effect = contentManagerService.ContentManager.Load<Microsoft.Xna.Framework.Graphics.Effect>(assetName);
       prepareEffect(effect);
 
-      // A duplicate asset name makes Add throw after the effect was already loaded.
-      this.effects.Add(assetName, effect);
+      // The full reload after the device is re-created adds the same names again, so the
+      // released effect stored under a name is replaced.
+      this.effects[assetName] = effect;
     }
 
     /// <summary>Called when the effect are created and reset</summary>

@@ -108,7 +108,7 @@ namespace Nuclex.Balance.Models {
             normalizedPosition,
             new Vector2(
               circleAngle / MathHelper.TwoPi,
-              y / 2.0f +  0.5f
+              -y / 2.0f +  0.5f
             )
           );
         }

@@ -62,7 +62,8 @@ namespace Nuclex.Balance.Scene {
     /// <param name="index">Index of the scene node to be replaced</param>
     /// <param name="item">New scene node to replace the old one</param>
     protected override void SetItem(int index, SceneNode item) {
-      // The replaced node is not detached here, only the new one is attached.
+      // The replaced node is detached before the new one is attached.
+      this[index].SceneGraph = null;
       base.SetItem(index, item);
       this.parent(item);
     }

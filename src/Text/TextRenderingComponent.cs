@@ -77,6 +77,16 @@ namespace Nuclex.Balance.Text {
       // Adding a name that is already loaded throws, and the font just constructed is then not
       // stored.
       this.fonts.Add(fontName, font);
+
+      // A font loaded once the device exists gets no DeviceCreated, so it is bound right away.
+      IGraphicsDeviceService graphicsDeviceService = (
+        (IGraphicsDeviceService)Game.Services.GetService(
+          typeof(IGraphicsDeviceService)
+        )
+      );
+      if(graphicsDeviceService.GraphicsDevice != null) {
+        font.Reset(graphicsDeviceService.GraphicsDevice);
+      }
       return font;
     }
 
