@@ -405,7 +405,7 @@ namespace Nuclex.Balance.Models {
           new VertexPositionNormalTexture(
             new Vector3(position.X, -Balance.Default.FloorThickness, position.Y),
             new Vector3(0.0f, -1.0f, 0.0f),
-            new Vector2(position.X * textureScale.Y, position.Y * textureScale.Y)
+            new Vector2(position.X * textureScale.X, position.Y * textureScale.Y)
           )
         );        
       }
@@ -493,7 +493,7 @@ namespace Nuclex.Balance.Models {
           this.cornerIndices[x, y].HoleVertices[3, i] = addVertex(
             new Vector3(groundNear.X, -Balance.Default.FloorThickness, groundNear.Y),
             new Vector3(0.0f, -1.0f, 0.0f),
-            new Vector2(groundNear.X * textureScale.X, groundNear.Y * textureScale.X)
+            new Vector2(groundNear.X * textureScale.X, groundNear.Y * textureScale.Y)
           );
         } // for i
       }

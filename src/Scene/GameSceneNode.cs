@@ -150,9 +150,8 @@ namespace Nuclex.Balance.Scene {
     /// <param name="mazeDimensions">Dimensions of the maze</param>
     /// <returns>The height the box needs to have</returns>
     private static float getRequiredBoxHeight(Vector2 mazeDimensions) {
-      // This constant is 2*pi/180, twice the usual degree conversion, so MaxTiltAngle is
-      // effectively doubled; for 10 the sine is taken of 20 degrees.
-      const double degreesToRadians = Math.PI * 2.0d / 180.0d;
+      // MaxTiltAngle is in degrees; for 10 the sine is taken of 10 degrees.
+      const double degreesToRadians = Math.PI / 180.0d;
 
       // The maze's walls will be the only thing spinning around the center, so only
       // their heights need to be considered when calculating the box's required height
@@ -168,7 +167,7 @@ namespace Nuclex.Balance.Scene {
         (float)sineWallAngle * mazeDimensions.X,
         (float)sineWallAngle * mazeDimensions.Y
       );
-      // Example: a half-extent of 5 with a sine of 0.34 gives 1.7, then wall height and floor
+      // Example: a half-extent of 5 with a sine of 0.17 gives 0.85, then wall height and floor
       // thickness are added on top.
       return halfRimHeight + Balance.Default.WallHeight + Balance.Default.FloorThickness;
     }

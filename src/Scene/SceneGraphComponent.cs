@@ -125,9 +125,8 @@ namespace Nuclex.Balance.Scene {
             break;
           }
           case "EYE": {
-            // Negating the view translation equals the camera position only while the view matrix
-            // has no rotation; otherwise this gives a rotated offset.
-            parameter.SetValue(-this.view.Translation);
+            // The camera position is the translation of the inverted view matrix.
+            parameter.SetValue(Matrix.Invert(this.view).Translation);
             break;
           }
           case "LIGHTVEC0": {

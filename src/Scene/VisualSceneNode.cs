@@ -12,7 +12,9 @@ namespace Nuclex.Balance.Scene {
 
     /// <summary>Immediately releases all unmanaged resources</summary>
     public override void Dispose() {
-      // Releases device resources at once, without waiting for the device to be disposed or reset.
+      // Leaves the scene graph, so no device or effect event reaches the node anymore, and
+      // releases device resources at once, without waiting for the device to be disposed or reset.
+      this.SceneGraph = null;
       doDestroyDeviceResources();
     }
 

@@ -291,8 +291,8 @@ namespace Nuclex.Balance.States {
 
     /// <summary>Displays the next level in the level selector</summary>
     private void nextPressed(object sender, EventArgs arguments) {
-      // Clamped to the last level. With no level files this yields -1, and playPressed would then
-      // index out of range.
+      // Clamped to the last level. With no level files this yields -1, and playPressed then
+      // starts nothing.
       this.selectedLevelIndex = Math.Min(
         this.selectedLevelIndex + 1, this.levelFiles.Length - 1
       );
@@ -300,6 +300,10 @@ namespace Nuclex.Balance.States {
 
     /// <summary>Switches to the game level displayed by the level selector</summary>
     private void playPressed(object sender, EventArgs arguments) {
+      if(this.levelFiles.Length == 0) {
+        return;
+      }
+
       // The level is loaded from disk again rather than taken from the preview node. This state is
       // passed along, presumably so the play state can return to it.
       using(TextReader levelReader = new StreamReader(new FileStream(this.levelFiles[this.selectedLevelIndex], FileMode.Open))) {

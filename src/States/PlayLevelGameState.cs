@@ -65,6 +65,7 @@ namespace Nuclex.Balance.States {
       guiService.MenuButtons.Clear();
 
       IGameplayControllerService gameplayService = (IGameplayControllerService)GameStateManager.Game.Services.GetService(typeof(IGameplayControllerService));
+      gameplayService.GameConditionChanged -= new EventHandler<GameConditionChangedEventArgs>(gameConditionChanged);
       gameplayService.LeaveLevel();
     }
 
