@@ -202,14 +202,14 @@ namespace Nuclex.Balance.Models {
       this.cornerIndices = new CornerVertexIndices[maze.Width + 1, maze.Height + 1];
 
       for(int x = 0; x < maze.Width; ++x) {
-        // xOdd is true for even x. A tile with even x or even y is a wall or passage tile, and
-        // only tiles where both are odd are cells.
-        bool xOdd = ((x & 1) == 0);
+        // A tile with even x or even y is a wall or passage tile, and only tiles where both are
+        // odd are cells.
+        bool xEven = ((x & 1) == 0);
         for(int y = 0; y < maze.Height; ++y) {
-          bool yOdd = ((y & 1) == 0);
+          bool yEven = ((y & 1) == 0);
 
           // Wall or passage tile = upper plate unless it's a wall, lower plate always
-          if(xOdd || yOdd) {
+          if(xEven || yEven) {
             // Wall tiles leave the upper plate open but still get the underside closed.
             if(maze[x, y] != TileType.Wall) {
               buildUpperFloorTile(cc, x, y);

@@ -165,14 +165,14 @@ namespace Nuclex.Balance.Scene {
       base.Draw(gameTime);
 
       List<OccluderInfo> occluders = new List<OccluderInfo>();
-      Stack<Matrix> matrixSTack = new Stack<Matrix>();
-      matrixSTack.Push(this.world);
+      Stack<Matrix> matrixStack = new Stack<Matrix>();
+      matrixStack.Push(this.world);
 
       // recursiveDraw leaves this.world at the last node's transform, so the caller's matrix is
       // kept aside and restored even when drawing throws.
       Matrix savedWorld = this.world;
       try {
-        recursiveDraw(occluders, matrixSTack, this.rootSceneNode);
+        recursiveDraw(occluders, matrixStack, this.rootSceneNode);
 
         // Both flags are checked so that switching the setting off takes effect right away, while
         // hardware without two-sided stencil stays off; with no occluders there is nothing to
@@ -293,8 +293,7 @@ namespace Nuclex.Balance.Scene {
         // the sun vector into the occluder's local space.
         worldWithoutTranslation.Translation = Vector3.Zero;
 
-        // 20 is passed to GenerateShadowVolume, which presumably sets how far the shadow volume
-        // reaches.
+        // Each occluder extrudes its shadow volume away from the light by this distance.
         List<VertexPositionColor> vertices = occluderInfo.Occluder.GenerateShadowVolume(
           Vector3.Transform(this.sunDirection, Matrix.Invert(worldWithoutTranslation)),
           20.0f

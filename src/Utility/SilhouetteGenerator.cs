@@ -10,7 +10,7 @@ namespace Nuclex.Balance.Utility {
     /// <summary>Constructs a new silhouette generator for a model</summary>
     /// <param name="triangles">Triangles the model consists of</param>
     public SilhouetteGenerator(IEnumerable<TriangleVertices> triangles) {
-      Dictionary<EdgeKey, Edge> _edgeByVertices = new Dictionary<EdgeKey, Edge>();
+      Dictionary<EdgeKey, Edge> edgesByVertices = new Dictionary<EdgeKey, Edge>();
       foreach(TriangleVertices triangle in triangles) {
         // The normal comes from A-B-C order, so all triangles must share one winding for the
         // visibility tests to agree.
@@ -22,41 +22,41 @@ namespace Nuclex.Balance.Utility {
 
         // The first triangle to contribute an edge becomes its upper face; the neighbour, which
         // walks the edge the other way, matches the reversed key and becomes the lower face.
-        EdgeKey ab_key = new EdgeKey(triangle.A, triangle.B);
-        Edge ab_edge;
-        if(!_edgeByVertices.TryGetValue(ab_key, out ab_edge)) {
-          ab_edge = new Edge(triangle.A, triangle.B);
-          ab_edge.UpperFace = face;
-          _edgeByVertices.Add(ab_key, ab_edge);
+        EdgeKey abKey = new EdgeKey(triangle.A, triangle.B);
+        Edge abEdge;
+        if(!edgesByVertices.TryGetValue(abKey, out abEdge)) {
+          abEdge = new Edge(triangle.A, triangle.B);
+          abEdge.UpperFace = face;
+          edgesByVertices.Add(abKey, abEdge);
         } else {
-          ab_edge.LowerFace = face;
+          abEdge.LowerFace = face;
         }
 
-        EdgeKey bc_key = new EdgeKey(triangle.B, triangle.C);
-        Edge bc_edge;
-        if(!_edgeByVertices.TryGetValue(bc_key, out bc_edge)) {
-          bc_edge = new Edge(triangle.B, triangle.C);
-          bc_edge.UpperFace = face;
-          _edgeByVertices.Add(bc_key, bc_edge);
+        EdgeKey bcKey = new EdgeKey(triangle.B, triangle.C);
+        Edge bcEdge;
+        if(!edgesByVertices.TryGetValue(bcKey, out bcEdge)) {
+          bcEdge = new Edge(triangle.B, triangle.C);
+          bcEdge.UpperFace = face;
+          edgesByVertices.Add(bcKey, bcEdge);
         } else {
-          bc_edge.LowerFace = face;
+          bcEdge.LowerFace = face;
         }
 
-        EdgeKey ca_key = new EdgeKey(triangle.C, triangle.A);
-        Edge ca_edge;
-        if(!_edgeByVertices.TryGetValue(ca_key, out ca_edge)) {
-          ca_edge = new Edge(triangle.C, triangle.A);
-          ca_edge.UpperFace = face;
-          _edgeByVertices.Add(ca_key, ca_edge);
+        EdgeKey caKey = new EdgeKey(triangle.C, triangle.A);
+        Edge caEdge;
+        if(!edgesByVertices.TryGetValue(caKey, out caEdge)) {
+          caEdge = new Edge(triangle.C, triangle.A);
+          caEdge.UpperFace = face;
+          edgesByVertices.Add(caKey, caEdge);
         } else {
-          ca_edge.LowerFace = face;
+          caEdge.LowerFace = face;
         }
       }
 
       // Every edge must have exactly found two faces; an edge seen only once means an open mesh or
       // mixed winding, and construction fails.
       this.edges = new List<Edge>();
-      foreach(KeyValuePair<EdgeKey, Edge> item in _edgeByVertices) {
+      foreach(KeyValuePair<EdgeKey, Edge> item in edgesByVertices) {
         if(item.Value.LowerFace == null) {
           throw new Exception("Mesh is not closed, contains vertices in varying order or has T vertices");
         }
