@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 
 namespace Nuclex.Balance.Effects {
 
@@ -15,10 +16,10 @@ namespace Nuclex.Balance.Effects {
     /// </param>
     public EffectManagerComponent(Game game) : base(game) {
       game.Services.AddService(typeof(IEffectManagerService), this);
-      this.effects = new Dictionary<string, Microsoft.Xna.Framework.Graphics.Effect>();
+      this.effects = new Dictionary<string, Effect>();
     }
 
-    public Microsoft.Xna.Framework.Graphics.Effect GetEffect(string name) {
+    public Effect GetEffect(string name) {
       // An unknown name throws, so callers should check ContainsEffect first.
       return this.effects[name];
     }
@@ -30,15 +31,15 @@ namespace Nuclex.Balance.Effects {
     public override void Initialize() {
       base.Initialize();
 
-      var graphicsDeviceService = (Microsoft.Xna.Framework.Graphics.IGraphicsDeviceService)
-        base.Game.Services.GetService(typeof(Microsoft.Xna.Framework.Graphics.IGraphicsDeviceService));
+      IGraphicsDeviceService graphicsDeviceService = (IGraphicsDeviceService)
+        base.Game.Services.GetService(typeof(IGraphicsDeviceService));
 
       graphicsDeviceService.DeviceCreated += this.graphicsDeviceCreated;
       graphicsDeviceService.DeviceDisposing += this.graphicsDeviceDisposing;
       graphicsDeviceService.DeviceResetting += this.graphicsDeviceResetting;
       graphicsDeviceService.DeviceReset += this.graphicsDeviceReset;
 
-      Microsoft.Xna.Framework.Graphics.GraphicsDevice graphicsDevice = graphicsDeviceService.GraphicsDevice;
+      GraphicsDevice graphicsDevice = graphicsDeviceService.GraphicsDevice;
 
       // If we don't check for a null graphics device here, graphics-based componenents
       // that need the manager's services will break.
@@ -51,9 +52,9 @@ namespace Nuclex.Balance.Effects {
     /// <summary>Adds an effect to the list of loaded effects</summary>
     /// <param name="assetName">Name the shader asset will be assumed to have</param>
     public void AddEffect(string assetName) {
-      var contentManagerService = (IContentManagerService)base.Game.Services.GetService(typeof(IContentManagerService));
+      IContentManagerService contentManagerService = (IContentManagerService)base.Game.Services.GetService(typeof(IContentManagerService));
 
-      Microsoft.Xna.Framework.Graphics.Effect effect = contentManagerService.ContentManager.Load<Microsoft.Xna.Framework.Graphics.Effect>(assetName);
+      Effect effect = contentManagerService.ContentManager.Load<Effect>(assetName);
       prepareEffect(effect);
 
       // The full reload after the device is re-created adds the same names again, so the
@@ -77,16 +78,16 @@ namespace Nuclex.Balance.Effects {
     private void destroyAllEffects() { }
 
     /// <summary>Loads all missing textures any inserts their managed references</summary>
-    private void prepareEffect(Microsoft.Xna.Framework.Graphics.Effect effect) {
-      var contentManagerService = (IContentManagerService)
+    private void prepareEffect(Effect effect) {
+      IContentManagerService contentManagerService = (IContentManagerService)
         base.Game.Services.GetService(typeof(IContentManagerService));
 
       // Every texture parameter must carry a ResourceName annotation naming the texture asset to
       // load.
-      foreach(var parameter in effect.Parameters) {
-        if(parameter.ParameterType == Microsoft.Xna.Framework.Graphics.EffectParameterType.Texture) {
+      foreach(EffectParameter parameter in effect.Parameters) {
+        if(parameter.ParameterType == EffectParameterType.Texture) {
           parameter.SetValue(
-            contentManagerService.ContentManager.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(
+            contentManagerService.ContentManager.Load<Texture2D>(
               parameter.Annotations["ResourceName"].GetValueString()
             )
           );
@@ -124,7 +125,7 @@ namespace Nuclex.Balance.Effects {
     }
 
     /// <summary>List of all loaded effects</summary>
-    private Dictionary<string, Microsoft.Xna.Framework.Graphics.Effect> effects;
+    private Dictionary<string, Effect> effects;
 
   } // class EffectManagerComponent
 

@@ -5,7 +5,6 @@ using FarseerGames.FarseerXNAPhysics.Dynamics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using GFramework = Microsoft.Xna.Framework;
 
 using Nuclex.Balance.Scene;
 using Nuclex.Balance.Utility;
@@ -55,13 +54,13 @@ namespace Nuclex.Balance.Gameplay
         // ball's starting position in the maze.
         CoordinateConverter cc = new CoordinateConverter(this.level);
         // The start is the tile's center, the midpoint of its two opposite world corners.
-        GFramework.Vector2 startPosition = getTileCenterPosition(cc, this.level.StartX, this.level.StartY);
+        Vector2 startPosition = getTileCenterPosition(cc, this.level.StartX, this.level.StartY);
 
         // Place the ball at the starting position and zero out all its velocity
         this.body.Position = startPosition;
         // All velocities are cleared so a ball reset mid-roll does not carry its old motion into
         // the new start.
-        this.body.LinearVelocity = GFramework.Vector2.Zero;
+        this.body.LinearVelocity = Vector2.Zero;
         this.body.Orientation = 0.0f;
         this.body.AngularVelocity = 0.0f;
 
@@ -89,7 +88,7 @@ namespace Nuclex.Balance.Gameplay
     ///     mass by changing the shape of a body.
     ///   </para>
     /// </remarks>
-    public void ApplyForce(GFramework.Vector2 force) {
+    public void ApplyForce(Vector2 force) {
       // The force goes through the ball's center, so it only changes linear velocity, never spin.
       this.body.ApplyForce(force);
     }

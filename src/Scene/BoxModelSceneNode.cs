@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+
 using Nuclex.Balance.Effects;
 using Nuclex.Balance.Models;
+using Nuclex.Balance.Utility;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -65,10 +68,10 @@ namespace Nuclex.Balance.Scene {
     /// <param name="lightDirection">Direction light is located at relative to the box</param>
     /// <param name="extrusion">Distance the volume is extruded away from the occluder</param>
     /// <returns>The vertices for the occluder's shadow volume</returns>
-    System.Collections.Generic.List<VertexPositionColor> IOccluder.GenerateShadowVolume(Vector3 lightDirection, float extrusion) {
+    List<VertexPositionColor> IOccluder.GenerateShadowVolume(Vector3 lightDirection, float extrusion) {
       // The silhouette as seen from the light gives the edges the shadow volume is extruded from.
-      System.Collections.Generic.List<Utility.SilhouetteEdge> silhouette = this.boxModel.SilhouetteGenerator.GenerateSilhouette(lightDirection);
-      Utility.ShadowVolumeGenerator generator = new Utility.ShadowVolumeGenerator();
+      List<SilhouetteEdge> silhouette = this.boxModel.SilhouetteGenerator.GenerateSilhouette(lightDirection);
+      ShadowVolumeGenerator generator = new ShadowVolumeGenerator();
       // Extrusion points away from the light: the negated direction scaled by the extrusion
       // distance.
       generator.Generate(silhouette, - lightDirection * extrusion);
