@@ -24,7 +24,7 @@ namespace Nuclex.Balance
     public BalanceGame() {
       // The content manager and the service entry are created first; game states later look up
       // IContentManagerService to load assets through this same manager.
-      this.content = new ContentManager((IServiceProvider)Services);
+      this.content = new ContentManager(Services);
       Services.AddService(typeof(IContentManagerService), this);
       // The GraphicsDeviceManager has to be created in the constructor so the game finds it when
       // it sets up the device at startup.

@@ -88,7 +88,7 @@ namespace Nuclex.Balance.Models {
           // Translation is assured by the prior scaling of the Y coordinate
 
           float circleAngle = (
-            ((float)index / (float)Balance.Default.BallSegments) * MathHelper.TwoPi
+            ((float)index / Balance.Default.BallSegments) * MathHelper.TwoPi
           );
 
           // Create the normalized vertex coordinates along the ring

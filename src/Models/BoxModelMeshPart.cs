@@ -30,8 +30,6 @@ namespace Nuclex.Balance.Models {
       vertexDeclaration = new VertexDeclaration(
         graphicsDevice, VertexPositionNormalTexture.VertexElements
       );
-      // Assigns the base class effect to itself; the effect is not created here.
-      effect = base.effect;
     }
 
     public void DestroyDeviceResources() {

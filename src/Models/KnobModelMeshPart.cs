@@ -78,7 +78,7 @@ namespace Nuclex.Balance.Models {
       for(int index = 0; index < Balance.Default.KnobSegments; ++index) {
         // Example: with 16 segments each step is 22.5 degrees. The last step stops short of 360,
         // and the wrap-around is handled by nextIndex.
-        float angle = ((float)index / (float)Balance.Default.KnobSegments) * MathHelper.TwoPi;
+        float angle = ((float)index / Balance.Default.KnobSegments) * MathHelper.TwoPi;
 
         // Negating the sine makes the angle run counter-clockwise when seen from +Y.
         Vector3 ringVector = new Vector3(

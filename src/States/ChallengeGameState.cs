@@ -362,7 +362,7 @@ GoalTime=00:01:15
       for(int index = 0; index < this.finishingTimes.Length; ++index) {
         // Level numbers are shown zero-based, so the first course reads as "Level 0".
         textService.QueueText(
-          "Help", new Vector2(centerX - 200.0f, 100.0f + (float)index * 20.0f),
+          "Help", new Vector2(centerX - 200.0f, 100.0f + index * 20.0f),
           Color.Wheat, string.Format("Level {0} time: {1}", index, TimeFormatter.ToString(this.finishingTimes[index]))
         );
         // TimeSpan addition throws OverflowException on overflow, which finishing times in this
@@ -370,8 +370,8 @@ GoalTime=00:01:15
         totalTime += this.finishingTimes[index];
       } // for index
 
-      textService.QueueText("Help", new Vector2(centerX - 100.0f, 100.0f + (float)this.finishingTimes.Length * 20.0f), Color.Wheat, "-----------------------------------");
-      textService.QueueText("Help", new Vector2(centerX - 100.0f, 120.0f + (float)this.finishingTimes.Length * 20.0f), Color.Wheat, string.Format("Total {0}", TimeFormatter.ToString(totalTime)));
+      textService.QueueText("Help", new Vector2(centerX - 100.0f, 100.0f + this.finishingTimes.Length * 20.0f), Color.Wheat, "-----------------------------------");
+      textService.QueueText("Help", new Vector2(centerX - 100.0f, 120.0f + this.finishingTimes.Length * 20.0f), Color.Wheat, string.Format("Total {0}", TimeFormatter.ToString(totalTime)));
     }
 
     /// <summary>Creates the winning screen after beating the challenge mode</summary>

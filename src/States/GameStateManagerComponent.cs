@@ -65,7 +65,7 @@ namespace Nuclex.Balance.States {
     }
 
     /// <summary>Game object this state manager is bound to</summary>
-    public Game Game {
+    public new Game Game {
       get { return base.Game; }
     }
 
