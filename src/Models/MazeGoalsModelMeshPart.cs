@@ -149,8 +149,8 @@ namespace Nuclex.Balance.Models {
 
         for(int i = 0; i < Balance.Default.HoleSegments; ++i) {
           // Example: with 16 segments, i = 4 gives a quarter turn and texture coordinate 0.25.
-          float angle = 2.0f * (float)Math.PI * i / Balance.Default.HoleSegments;
-          float texture = angle / (2.0f * (float)Math.PI);
+          float angle = MathHelper.TwoPi * i / Balance.Default.HoleSegments;
+          float texture = angle / MathHelper.TwoPi;
 
           // Z is negated because maze Y maps to world Z, keeping the ring's winding matching the
           // quads below.

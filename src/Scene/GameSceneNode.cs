@@ -137,9 +137,9 @@ namespace Nuclex.Balance.Scene {
 
         this.ballNode = new BallModelSceneNode(Balance.Default.BallRadius);
         tempNode = new SceneNode();
-        // The ball is parented to the maze node with a fixed 0.25 lift, so it moves with every
-        // tilt of the maze.
-        tempNode.Transform.Translation = new Vector3(0.0f, 0.25f, 0.0f);
+        // The ball is parented to the maze node, lifted by its radius onto the floor, so it moves
+        // with every tilt of the maze.
+        tempNode.Transform.Translation = new Vector3(0.0f, Balance.Default.BallRadius, 0.0f);
         this.mazeNode.Childs.Add(tempNode);
         tempNode.Childs.Add(this.ballNode);
       }

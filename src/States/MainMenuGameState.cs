@@ -75,8 +75,8 @@ namespace Nuclex.Balance.States {
       this.rotation += (float)gameTime.ElapsedGameTime.TotalSeconds;
       // Wraps the angle into [0, 2π) so it cannot grow without bound and lose float precision over
       // a long idle time.
-      while(this.rotation >= (6.28318530718f)) {
-        this.rotation -= 6.28318530718f;
+      while(this.rotation >= MathHelper.TwoPi) {
+        this.rotation -= MathHelper.TwoPi;
       }
 
       // The eye moves on a small ellipse, 0.25 units sideways and 0.5 units up and down, giving a
