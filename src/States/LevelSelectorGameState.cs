@@ -305,7 +305,7 @@ namespace Nuclex.Balance.States {
       }
 
       // The level is loaded from disk again rather than taken from the preview node. This state is
-      // passed along, presumably so the play state can return to it.
+      // passed along so the play state's end button returns to it.
       using(TextReader levelReader = new StreamReader(new FileStream(this.levelFiles[this.selectedLevelIndex], FileMode.Open))) {
         Maze maze = TextMazeParser.Parse(levelReader);
 
@@ -323,7 +323,6 @@ namespace Nuclex.Balance.States {
     /// <summary>Level that is currently selected/displayed</summary>
     private int selectedLevelIndex;
     /// <summary>Level currently displayed center stage</summary>
-
     private float displayedLevelIndex;
     /// <summary>Maze displayed left of the center stage maze</summary>
     private GameSceneNode leftNode;

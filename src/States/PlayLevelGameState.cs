@@ -176,9 +176,6 @@ namespace Nuclex.Balance.States {
             "Finishing Time: " + TimeFormatter.ToString(passedTime)
           );
         } else {
-
-
-
           textRenderer.QueueText(
             "Countdown",
             new Vector2(clientCenterX - 115, clientCenterY - 128),
