@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Nuclex.Balance.Tests {
 
-  /// <summary>Challenge mode: the ten built-in courses in a row (J7)</summary>
+  /// <summary>Challenge mode: the ten built-in courses in a row</summary>
   public class ChallengeTests {
 
     /// <summary>Losing the first course ends the challenge in the main menu</summary>

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Nuclex.Balance.Tests {
 
-  /// <summary>Drawing: the ball's mesh, the scene graph's nodes and the fonts (part of J1, J5, J6)</summary>
+  /// <summary>Drawing: the ball's mesh, the scene graph's nodes and the fonts</summary>
   public class DrawingTests {
 
     /// <summary>The ball's texture runs from V 0 at the south pole to V 1 at the north pole</summary>

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Nuclex.Balance.Tests {
 
-  /// <summary>The level selector and the level files it reads (J5)</summary>
+  /// <summary>The level selector and the level files it reads</summary>
   public class LevelSelectorTests {
 
     /// <summary>Next and Previous move the clamped selection, Play starts it, End and Back return</summary>

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Nuclex.Balance.Tests {
 
-  /// <summary>Start, menu navigation, help and quit (J1 to J4)</summary>
+  /// <summary>Start, menu navigation, help and quit</summary>
   public class MenuTests {
 
     /// <summary>The window opens on the main menu with its swaying maze, shadows and buttons</summary>

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Nuclex.Balance.Tests {
 
-  /// <summary>Playing a level: countdown, tilt, walls, holes, exit, timeout and retry (J6)</summary>
+  /// <summary>Playing a level: countdown, tilt, walls, holes, exit, timeout and retry</summary>
   public class PlayLevelTests {
 
     /// <summary>A corridor with the start on the left and the exit on the right</summary>

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Nuclex.Balance.Tests {
 
-  /// <summary>Reading level files (J8) and formatting the level timer</summary>
+  /// <summary>Reading level files and formatting the level timer</summary>
   public class TextMazeParserTests {
 
     /// <summary>Header lines of a well-formed level</summary>
